@@ -211,6 +211,14 @@ namespace Watchtastic
 		}
 
 		/// <summary>
+		/// Remember where the form was grabbed
+		/// </summary>
+		private void frmMain_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			mouseOffset = new Point(-e.X, -e.Y);
+		}
+
+		/// <summary>
 		/// Allow the form to move
 		/// </summary>
 		private void frmMain_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
