@@ -243,7 +243,8 @@ namespace Watchtastic.Tests
 		public void BitmapRegionKeepsTheRunsOfNonKeyPixels()
 		{
 			// Row 0 keeps pixels 1 and 3-4, row 1 keeps 125-127 up to the row's end, the rest keep none;
-			// the key is the top-left pixel's colour, so white is kept. Mono sets no form below 128 x 32.
+			// the key is the top-left pixel's colour, so white is kept. The bitmap is 128 x 32
+			// because Mono enlarges a form below its minimum size.
 			Bitmap shape = new Bitmap(128, 32);
 			for(int x = 0; x < 128; x++)
 				for(int y = 0; y < 32; y++)
