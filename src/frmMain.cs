@@ -150,13 +150,23 @@ namespace Watchtastic
 			frmMain mainForm = new frmMain();
 
 			// Reflect the current startup setting in the menu
-			RegistryKey rk = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
-			// Whether the value exists in the Run key decides the check mark, overriding the
-			// designer default of true.
-			if(rk != null && rk.GetValue("Watchtastic") != null)
-				mainForm.menuStartup.Checked = true;
-			else
+			try
+			{
+				RegistryKey rk = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
+				// Whether the value exists in the Run key decides the check mark, overriding the
+				// designer default of true.
+				if(rk != null && rk.GetValue("Watchtastic") != null)
+					mainForm.menuStartup.Checked = true;
+				else
+					mainForm.menuStartup.Checked = false;
+				if(rk != null)
+					rk.Close();
+			}
+			catch
+			{
+				// A user who may not open the machine's registry has no startup value.
 				mainForm.menuStartup.Checked = false;
+			}
 
 			Application.Run(mainForm);
 		}
@@ -203,11 +213,22 @@ namespace Watchtastic
 			// The check is flipped first, so the registry write below follows the new state.
 			menuStartup.Checked = !menuStartup.Checked;
 
-			RegistryKey rk = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
-			if(menuStartup.Checked)
-				rk.SetValue("Watchtastic", Application.ExecutablePath.ToString());
-			else
-				rk.DeleteValue("Watchtastic");
+			try
+			{
+				RegistryKey rk = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
+				if(menuStartup.Checked)
+					rk.SetValue("Watchtastic", Application.ExecutablePath.ToString());
+				else
+					rk.DeleteValue("Watchtastic");
+				rk.Close();
+			}
+			catch
+			{
+				// A user who may not write the machine's Run key keeps the check that matches it.
+				menuStartup.Checked = !menuStartup.Checked;
+				MessageBox.Show("The startup setting could not be changed.", "Watchtastic Warning", 
+					MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			}
 		}
 
 		/// <summary>

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -171,10 +172,38 @@ namespace Watchtastic.Tests
 			Assert.Equal("shell32.dll,Control_RunDLL timedate.cpl,,0", File.ReadAllText(got).Trim());
 		}
 
+		[DllImport("libc")]
+		static extern int seteuid(int euid);
+
 		[Fact]
 		public void StartupItemWritesAndDeletesTheRunValueThatMainReads()
 		{
-			RegistryKey run = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
+			// A user who may not write the Run key (nobody, before the key exists) is warned and keeps the old check.
+			RunMain(clock =>
+			{
+				MenuItem startup = Get<MenuItem>(clock, "menuStartup");
+				clock.BeginInvoke(new MethodInvoker(delegate
+				{
+					Assert.Equal(0, seteuid(65534));
+					try
+					{
+						startup.PerformClick();
+					}
+					finally
+					{
+						seteuid(0);
+					}
+				}));
+				return true;
+			}, clock =>
+			{
+				Form warning = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Text == "Watchtastic Warning");
+				if(warning == null)
+					return false;
+				Assert.False(Get<MenuItem>(clock, "menuStartup").Checked);
+				warning.Close();
+				return true;
+			});
 			foreach(bool before in new bool[] { false, true })
 				RunMain(clock =>
 				{
@@ -182,7 +211,7 @@ namespace Watchtastic.Tests
 					Assert.Equal(before, startup.Checked);
 					startup.PerformClick();
 					Assert.Equal(!before, startup.Checked);
-					Assert.Equal(before ? null : Application.ExecutablePath, run.GetValue("Watchtastic"));
+					Assert.Equal(before ? null : Application.ExecutablePath, Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run").GetValue("Watchtastic"));
 					return true;
 				});
 		}
