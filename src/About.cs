@@ -299,6 +299,7 @@ namespace Watchtastic
 				process.EnableRaisingEvents = false;
 				process.StartInfo.FileName = "msinfo32";
 				process.Start();
+				process.Dispose();
 			}
 			catch
 			{

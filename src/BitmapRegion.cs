@@ -47,6 +47,7 @@ namespace Watchtastic
 
 				// Set the region of the form based on the calculated GraphicsPath.
 				frm.Region = new Region(graphicsPath);
+				graphicsPath.Dispose();
 			}
 			else if(control is Button)
 			{
@@ -57,6 +58,7 @@ namespace Watchtastic
 				btn.BackgroundImage = bitmap;
 				GraphicsPath graphicsPath = BitmapRegion.CalculateControlGraphicsPath(bitmap);
 				btn.Region = new Region(graphicsPath);
+				graphicsPath.Dispose();
 			}
 		}
 

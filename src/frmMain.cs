@@ -203,6 +203,7 @@ namespace Watchtastic
 			process.StartInfo.FileName = "rundll32";
 			process.StartInfo.Arguments = "shell32.dll,Control_RunDLL timedate.cpl,,0";
 			process.Start();
+			process.Dispose();
 		}
 
 		/// <summary>
@@ -284,9 +285,10 @@ namespace Watchtastic
 			int yp = height / 2 + y;
 	
 			// Get the current time
-			int hour = DateTime.Now.Hour;
-			int min = DateTime.Now.Minute;
-			int sec = DateTime.Now.Second;
+			DateTime now = DateTime.Now;
+			int hour = now.Hour;
+			int min = now.Minute;
+			int sec = now.Second;
 
 			// Draw the second hand
 			int xs = xp + (int)(1.3 * width / 3 * Math.Sin(2 * Math.PI * sec /60));
@@ -306,9 +308,9 @@ namespace Watchtastic
 			int yh = yp - (int)(0.9 * height / 3 * Math.Cos(2 * Math.PI * hour / 12));
 
 			// Draw the 'spines' from the centre to the potition thus drawing the hands
-            gFace.DrawLine(new Pen(Color.Black, 4), xp, yp, xh, yh);
-            gFace.DrawLine(new Pen(Color.Black, 3), xp, yp, xm, ym);
-            gFace.DrawLine(new Pen(Color.Firebrick, 2), xp, yp, xs, ys);
+            using(Pen pen = new Pen(Color.Black, 4)) gFace.DrawLine(pen, xp, yp, xh, yh);
+            using(Pen pen = new Pen(Color.Black, 3)) gFace.DrawLine(pen, xp, yp, xm, ym);
+            using(Pen pen = new Pen(Color.Firebrick, 2)) gFace.DrawLine(pen, xp, yp, xs, ys);
 		}
 
 		/// <summary>
