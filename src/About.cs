@@ -14,7 +14,7 @@ namespace Watchtastic
 		private System.Windows.Forms.GroupBox groupBox;
 		private System.Windows.Forms.Label lblVersion;
 		private System.Windows.Forms.Label lblAboutTitle;
-		private System.Windows.Forms.GroupBox groupBoxb;
+		private System.Windows.Forms.GroupBox groupBoxButtons;
 		private System.Windows.Forms.Button btnOK;
 		private System.Windows.Forms.Label lblVisit;
 		private System.Windows.Forms.LinkLabel linkLabelHomePage;
@@ -73,7 +73,7 @@ namespace Watchtastic
 			this.lblCopyright = new System.Windows.Forms.Label();
 			this.lblVersion = new System.Windows.Forms.Label();
 			this.lblAboutTitle = new System.Windows.Forms.Label();
-			this.groupBoxb = new System.Windows.Forms.GroupBox();
+			this.groupBoxButtons = new System.Windows.Forms.GroupBox();
 			this.btnSysInfo = new System.Windows.Forms.Button();
 			this.btnOK = new System.Windows.Forms.Button();
 			this.lblWarning = new System.Windows.Forms.Label();
@@ -81,7 +81,7 @@ namespace Watchtastic
 			this.timerFadeIn = new System.Windows.Forms.Timer(this.components);
 			this.timerFadeOut = new System.Windows.Forms.Timer(this.components);
 			this.groupBox.SuspendLayout();
-			this.groupBoxb.SuspendLayout();
+			this.groupBoxButtons.SuspendLayout();
 			this.SuspendLayout();
 			// 
 			// groupBox
@@ -180,18 +180,18 @@ namespace Watchtastic
 			this.lblAboutTitle.Text = "Watchtastic";
 			this.lblAboutTitle.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
-			// groupBoxb
+			// groupBoxButtons
 			// 
-			this.groupBoxb.BackColor = System.Drawing.SystemColors.Control;
-			this.groupBoxb.Controls.Add(this.btnSysInfo);
-			this.groupBoxb.Controls.Add(this.btnOK);
-			this.groupBoxb.Controls.Add(this.lblWarning);
-			this.groupBoxb.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-			this.groupBoxb.Location = new System.Drawing.Point(5, 192);
-			this.groupBoxb.Name = "groupBoxb";
-			this.groupBoxb.Size = new System.Drawing.Size(366, 98);
-			this.groupBoxb.TabIndex = 0;
-			this.groupBoxb.TabStop = false;
+			this.groupBoxButtons.BackColor = System.Drawing.SystemColors.Control;
+			this.groupBoxButtons.Controls.Add(this.btnSysInfo);
+			this.groupBoxButtons.Controls.Add(this.btnOK);
+			this.groupBoxButtons.Controls.Add(this.lblWarning);
+			this.groupBoxButtons.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+			this.groupBoxButtons.Location = new System.Drawing.Point(5, 192);
+			this.groupBoxButtons.Name = "groupBoxButtons";
+			this.groupBoxButtons.Size = new System.Drawing.Size(366, 98);
+			this.groupBoxButtons.TabIndex = 0;
+			this.groupBoxButtons.TabStop = false;
 			// 
 			// btnSysInfo
 			// 
@@ -246,7 +246,7 @@ namespace Watchtastic
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(378, 296);
 			this.ControlBox = false;
-			this.Controls.Add(this.groupBoxb);
+			this.Controls.Add(this.groupBoxButtons);
 			this.Controls.Add(this.groupBox);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
@@ -259,7 +259,7 @@ namespace Watchtastic
 			this.TopMost = true;
 			this.Load += new System.EventHandler(this.About_Load);
 			this.groupBox.ResumeLayout(false);
-			this.groupBoxb.ResumeLayout(false);
+			this.groupBoxButtons.ResumeLayout(false);
 			this.ResumeLayout(false);
 
 		}
