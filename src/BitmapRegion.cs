@@ -90,19 +90,19 @@ namespace Watchtastic
 						intXRegion = intX;
 
 						// Search for the end of the region.
-						int listX = intX;
+						int intXEnd;
 						// This finds the end of the run of kept pixels, which is the next
 						// key-coloured pixel or the end of the row. Kept pixels 3 to 7 give a
 						// rectangle at x 3 with width 5 and height 1.
-						for(listX = intXRegion; listX < bitmap.Width; listX++)
-							if(bitmap.GetPixel(listX,intY) == colorToTransparent)
+						for(intXEnd = intXRegion; intXEnd < bitmap.Width; intXEnd++)
+							if(bitmap.GetPixel(intXEnd,intY) == colorToTransparent)
 								break;
 
 						// Form a rectangle for the line and add it to the Graphics Path.
-						gp.AddRectangle(new Rectangle(intXRegion, intY, listX-intXRegion, 1));
+						gp.AddRectangle(new Rectangle(intXRegion, intY, intXEnd-intXRegion, 1));
 
-						// make intX equal to listX to save time.
-						intX = listX; 
+						// make intX equal to intXEnd to save time.
+						intX = intXEnd; 
 					}
 				}
 			}
