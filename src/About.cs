@@ -270,8 +270,8 @@ namespace Watchtastic
 		/// </summary>
 		private void About_Load(object sender, System.EventArgs e)
 		{
-			listBoxLicense.Items.Add(Environment.UserName.ToString());
-			listBoxLicense.Items.Add(Environment.UserDomainName.ToString());
+			listBoxLicense.Items.Add(Environment.UserName);
+			listBoxLicense.Items.Add(Environment.UserDomainName);
 			listBoxLicense.Items.Add("Serial number: SFQ171-EV720812-F5HX7-1");
 			// The form is built with Opacity 0, so it stays invisible until this timer raises it
 			// by 0.05 per 11 ms tick; 20 ticks reach 1.0.

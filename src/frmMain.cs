@@ -218,7 +218,7 @@ namespace Watchtastic
 			{
 				RegistryKey rk = Registry.LocalMachine.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
 				if(menuStartup.Checked)
-					rk.SetValue("Watchtastic", Application.ExecutablePath.ToString());
+					rk.SetValue("Watchtastic", Application.ExecutablePath);
 				else
 					rk.DeleteValue("Watchtastic");
 				rk.Close();
